@@ -10,6 +10,7 @@ namespace Flight
 	public class Button : Dialog
 	{
 		public bool Enabled = true, Visible = true;
+		private Rectangle dimensions;
 
 		public Button(string TextureFile, Rectangle dimensions, ContentManager Content) : base(dimensions, Content)
 		{
