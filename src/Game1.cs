@@ -460,6 +460,7 @@ LoadContent();
                     resultMenu.Score = points;
                     resultMenu.Victory = false;
                     resultMenu.sMsg = string.Empty;
+                    resultMenu.LvlStat = LevelStatus.Uncompleted;
                     currLevel.levelStatus = LevelStatus.Uncompleted;
                     if (CivilDestroyed)
                     {
@@ -505,7 +506,8 @@ LoadContent();
                     }
 
                     currLevel.Completed = false;
-                    if (playerUnits.Count > 0)
+                    resultMenu.LvlStat = LevelStatus.Uncompleted;
+                    if (playerUnits.Count > 0 && !EnemyBomberEscape)
                     {
                         waveUI.currWave++;
                         currLevel.Completed = true;
@@ -661,7 +663,8 @@ LoadContent();
                         }
                         else if (resultMenu.GotoMenu)
                         {
-                            
+                            if (MenuMusic != null && !mainMenu.MuteSounds)
+                                MediaPlayer.Play(MenuMusic);
                             mainMenu.ResetPlanes();
                             gameState = GameState.MainMenu;
                         }
