@@ -23,7 +23,14 @@ namespace Flight
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+            CreateGame().Run();
+        }
 
+        /// <summary>
+        /// Creates the game with this activity and a loaded interstitial ad, and shows its view.
+        /// </summary>
+        public Game1 CreateGame()
+        {
             // The ad is loaded at once, and again each time it is closed, so a loaded ad is
             // ready for the next level start.
             AdMobListener listener = new AdMobListener();
@@ -37,7 +44,7 @@ namespace Flight
             game.activity = this;
             game.intAdView = interstitial;
             SetContentView((View)game.Services.GetService(typeof(View)));
-            game.Run();
+            return game;
         }
 
         void LoadAd()
