@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -23,7 +22,7 @@ namespace Flight.Tests
                     Assert.All(level.Waves, wave => Assert.NotEmpty(wave.enemies));
 
                     Assert.Equal(level.levelType == LevelType.Bombing, level.GetBomber() != null);
-                    Assert.NotEmpty(level.Players.Where(p => p != level.GetBomber()));
+                    Assert.Contains(level.Players, p => p != level.GetBomber());
                     Assert.All(level.Players, p => Assert.True(new Rectangle(0, 0, 1024, 768).Contains(p.Pos)));
 
                     // Each island names an image of the background; island17 has none.
