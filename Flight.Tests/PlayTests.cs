@@ -16,9 +16,12 @@ namespace Flight.Tests
                 driver.StartLevel(1);
                 PathUnit plane = (PathUnit)driver.Players[1];
                 Vector2 start = plane.Pos;
-                driver.Touch(TouchLocationState.Pressed, start.X, start.Y);
+                // The finger lands on the plane's nose, 40 above its centre, and rests a moment at
+                // the route's end.
+                driver.Touch(TouchLocationState.Pressed, start.X, start.Y - 40);
                 foreach (Vector2 step in new[] { new Vector2(0, -40), new Vector2(40, -80), new Vector2(100, -100), new Vector2(180, -100) })
                     driver.Touch(TouchLocationState.Moved, start.X + step.X, start.Y + step.Y);
+                driver.Frames(5);
                 driver.Touch(TouchLocationState.Released, start.X + 180, start.Y - 100);
                 Assert.True(plane.Path.Count >= 2);
 

@@ -976,10 +976,10 @@ LoadContent();
                         }
                         if (selectedUnit != null)
                         {
-                            Vector2 newDist = ClickPos - lastPointAdded;
-                            // A path point is added only after the finger has moved more than 15
-                            // units from the last point. This keeps paths from filling with tiny
-                            // segments.
+                            Vector2 newDist = ClickPos - selectedUnit.ClickOffset - lastPointAdded;
+                            // A path point is added only after the finger, less its grab offset,
+                            // has moved more than 15 units from the last point. This keeps paths
+                            // from filling with tiny segments.
                             if (newDist.Length() > 15)
                             {
                                 // Path drawing locks onto the first touch id that adds a point (-1
