@@ -46,6 +46,7 @@ namespace Flight.Tests
                 driver.Game.killedEnemies = 19;
                 driver.Players.Clear();
                 AssertResults(driver, false, LevelStatus.Uncompleted, false);
+                Assert.Same(driver.Level(2).BronzeCondition, driver.Results.NextCondition);
 
                 driver.Tap(352, 598);
                 driver.Game.killedEnemies = 25;
@@ -68,11 +69,14 @@ namespace Flight.Tests
                 background.BombingLocation.Y = bomber.Pos.Y + 100;
                 AssertResults(driver, true, LevelStatus.Gold, true);
 
+                // A hint left by a lost level 2 is not shown again.
+                driver.Results.NextCondition = driver.Level(2).BronzeCondition;
                 driver.Tap(352, 598);
                 bomber = driver.Level(3).GetBomber();
                 bomber.Health = -1;
                 AssertResults(driver, false, LevelStatus.Uncompleted, false);
                 Assert.Equal("Bomber lost", driver.Results.sMsg);
+                Assert.Null(driver.Results.NextCondition);
             }
         }
 
@@ -89,10 +93,12 @@ namespace Flight.Tests
             level.BronzeCondition = new MedalConditions { PlayersLeft = 1 };
             level.SilverCondition = new MedalConditions { PlayersLeft = 3 };
             level.GoldCondition = new MedalConditions { PlayersLeft = 5 };
+            // A loss must not show the hint of an earlier results screen, here a lost level 2's.
+            driver.Results.NextCondition = driver.Level(2).BronzeCondition;
             driver.StartLevel(1);
             driver.Frames(5);
             Assert.Equal(GameState.Playing, driver.State);
-            // A loss must not show the medals of an earlier results screen.
+            // Nor its medals.
             driver.Results.LvlStat = LevelStatus.Gold;
             return driver;
         }
@@ -105,6 +111,7 @@ namespace Flight.Tests
                 driver.Enemy(new Vector2(500, 768 + 110), new Vector2(0, 0.015f));
                 AssertResults(driver, false, LevelStatus.Uncompleted, false);
                 Assert.Equal("Enemy Bomber got away", driver.Results.sMsg);
+                Assert.Null(driver.Results.NextCondition);
                 Assert.Equal(LevelStatus.Playable, driver.Level(1).levelStatus);
                 driver.Tap(672, 598);
                 Assert.Equal(GameState.ShowResults, driver.State);
@@ -124,6 +131,7 @@ namespace Flight.Tests
                 GameDriver.Set(driver.Game, "CivilDestroyed", true);
                 AssertResults(driver, false, LevelStatus.Uncompleted, false);
                 Assert.Equal("Civil plane destroyed", driver.Results.sMsg);
+                Assert.Null(driver.Results.NextCondition);
 
                 driver.Tap(352, 598);
                 GameDriver.Set(driver.Game, "TimeLeft", TimeSpan.FromMilliseconds(900));

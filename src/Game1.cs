@@ -735,6 +735,7 @@ LoadContent();
             AddCivilRate = 8000;            
             Civil = null;
             shakeAmount = -1;
+            resultMenu.NextCondition = null;
             
             // The level must be loaded before its waves, players and timer data are read below.
             currLevel.LoadLevel(Content,ScreenWidth,ScreenHeight);
