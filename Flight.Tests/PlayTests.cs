@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Android.Gms.Ads;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -60,6 +62,15 @@ namespace Flight.Tests
                 Assert.True(driver.RunUntil(() => driver.Game.killedEnemies > 0, 400));
                 Assert.Equal(250, GameDriver.Get<int>(driver.Game, "points"));
                 Assert.False(fighter.IsDying());
+
+                // A bullet over two planes at once is spent on one of them.
+                BulletManager bullets = new BulletManager();
+                List<AIUnit> targets = new List<AIUnit> { new AIUnit(driver.Game.Content), new AIUnit(driver.Game.Content) };
+                targets.ForEach(target => target.Pos = fighter.Pos + new Vector2(0, -10));
+                List<Unit> players = new List<Unit> { fighter };
+                bullets.AddBullet(fighter, false, new Vector2(0, -1));
+                bullets.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16)), ref targets, ref players);
+                Assert.Single(targets, target => target.Health == 0);
             }
         }
 

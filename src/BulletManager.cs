@@ -33,15 +33,16 @@ namespace Flight
 				b.Pos += velocity;
 				b.distance += velocity.Length();
 
-				// After removal the enemy and player checks still run on b, so one bullet can be
-				// removed and counted more than once in a frame.
+				// A removed bullet is done: it hits nothing more, so it is removed and counted once.
 				if (b.distance > maxBulletDist)
 				{
 					Bullets.Remove(b);
 					i--;
+					continue;
 				}
 
-				for(int ii=0; ii<enemies.Count; ii++)
+				bool hit = false;
+				for(int ii=0; ii<enemies.Count && !hit; ii++)
 				{
 					AIUnit unit = enemies[ii];
 
@@ -54,6 +55,7 @@ namespace Flight
 							unit.Health--;
 							Bullets.Remove(b);
 							i--;
+							hit = true;
 						}
 					}
 				}
@@ -64,7 +66,7 @@ namespace Flight
 					// here.
 					PathUnit pathUnit = unit as PathUnit;
 
-					if(pathUnit != b.FromUnit)
+					if(pathUnit != b.FromUnit && !hit)
 					{
 						Vector2 difPos = b.Pos - pathUnit.Pos;
 						if(difPos.Length() < pathUnit.SquareSize*0.5f && !pathUnit.IsDying())
@@ -72,6 +74,7 @@ namespace Flight
 							pathUnit.Health--;
 							Bullets.Remove(b);
 							i--;
+							hit = true;
 						}
 					}
 				}
