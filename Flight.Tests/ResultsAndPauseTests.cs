@@ -53,10 +53,16 @@ namespace Flight.Tests
                 Assert.Equal(0, GameDriver.Get<int>(driver.Game, "points"));
 
                 WinLevel(driver, 1300);
+                // After the last level there is no next one: the results screen stays on it.
+                GameDriver.Set(driver.Game, "currLevel", driver.Level(30));
+                driver.Tap(672, 598);
+                Assert.Equal(GameState.ShowResults, driver.State);
+                Assert.Same(driver.Level(30), GameDriver.Get<Level>(driver.Game, "currLevel"));
+
+                GameDriver.Set(driver.Game, "currLevel", driver.Level(1));
                 driver.Tap(672, 598);
                 Assert.Equal(GameState.Playing, driver.State);
                 Assert.Same(driver.Level(2), GameDriver.Get<Level>(driver.Game, "currLevel"));
-                Assert.Null(driver.Menu.GetNextLevel(driver.Level(30)));
 
                 driver.Players.Clear();
                 Assert.True(driver.RunUntil(() => driver.State == GameState.ShowResults, 10));

@@ -670,12 +670,12 @@ LoadContent();
                         }
                         else
                         {
-                            // GetNextLevel can return null. The selected level is then null, and
-                            // the game stays on the results screen.
-                            currLevel = levelMenu.GetNextLevel(currLevel);
-                            levelMenu.SelectedLevel = currLevel;
-                            if (currLevel != null)
+                            // GetNextLevel returns null after the last level: the current level
+                            // is then kept, and the game stays on the results screen.
+                            if (levelMenu.GetNextLevel(currLevel) != null)
                             {
+                                currLevel = levelMenu.GetNextLevel(currLevel);
+                                levelMenu.SelectedLevel = currLevel;
                                 StartLevel(currLevel);
                                 gameState = GameState.Playing;
                             }
