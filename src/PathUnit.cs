@@ -371,8 +371,8 @@ namespace Flight
             smokeCol.A = 155;
 
             byte d;
-            // Smoke darkens by 100 per missing health point from 255; the byte arithmetic wraps.
-            smokeCol.B = smokeCol.G = smokeCol.R = d = (byte)(smokeCol.B - (byte)((5 - Health) * 100));
+            // Smoke darkens by 100 per missing health point from 255, down to black.
+            smokeCol.B = smokeCol.G = smokeCol.R = d = (byte)Math.Max(0, smokeCol.B - (5 - Health) * 100);
 
             for (int i = SmokeParticles.Count - 1; i > -1; i--)
             {
