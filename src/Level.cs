@@ -230,10 +230,10 @@ namespace Flight
 			{
 				string filename = LevelFile.Replace("Content/", string.Empty);
 				filename= filename.Replace(".xml", ".dat");
-				IsolatedStorageFile isoStore = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly, null, null);
+				using IsolatedStorageFile isoStore = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly, null, null);
 				if (isoStore.FileExists(filename))
 				{
-					Stream stream = new IsolatedStorageFileStream(filename, FileMode.Open, isoStore);
+					using Stream stream = new IsolatedStorageFileStream(filename, FileMode.Open, isoStore);
 					BinaryReader reader = new BinaryReader(stream);
 					LevelData levelData = new LevelData();
 					levelData.HighScore = reader.ReadInt32();
