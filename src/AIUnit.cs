@@ -93,15 +93,16 @@ namespace Flight
 				difTest *= 70; // 70 = safety distance force!! How far Unit should be avoiding.
 				difTest = Pos + difTest; // After this, difTest is kind of a test point for testing if there's any units in the path
 
+				foundSafe = true;
 				foreach (AIUnit otherU in allies)
 				{
 					if (otherU != this)
 					{
-						// A sample is accepted as soon as one ally is clear of the 70 px test
-						// point, not all of them.
-						if ((difTest - otherU.FuturePos).Length() > 50 && (difTest - otherU.Pos).Length() > 50)
+						// A sample is accepted only when every ally is clear of the 70 px test
+						// point.
+						if ((difTest - otherU.FuturePos).Length() <= 50 || (difTest - otherU.Pos).Length() <= 50)
 						{
-							foundSafe = true;
+							foundSafe = false;
 							break;
 						}
 					}
