@@ -67,6 +67,7 @@ namespace Flight
                 } while (attempts < 35);
                 // A third player is set only if a distinct one was found. Otherwise the third line
                 // is never shown.
+                Player3 = null;
                 if (char1 != char3 && char2 != char3)
                 {
                     Player3 = players[char3];
