@@ -90,11 +90,11 @@ namespace Flight
 			{
 				// The destination rectangle is centred on the position because the origin is the
 				// middle of the frame.
-				spriteBatch.Draw(images[currImg], rect, null, Color.White, rotation * (float)Math.PI /2, new Vector2(images[currImg].Width/2, images[currImg].Height /2), SpriteEffects.None, 0);
+				spriteBatch.Draw(images[currImg], new Rectangle(rect.X, rect.Y, rect.Width/2, rect.Height/2), null, Color.White, rotation * (float)Math.PI /2, new Vector2(images[currImg].Width/2, images[currImg].Height /2), SpriteEffects.None, 0);
 			}
 			else
 			{
-            	spriteBatch.Draw(images[currImg],new Rectangle(rect.X, rect.Y, rect.Width/2, rect.Height/2), null, Color.White, rotation, new Vector2(images[currImg].Width/2, images[currImg].Height /2), SpriteEffects.None, 0);
+            	spriteBatch.Draw(images[currImg],rect, null, Color.White, rotation, new Vector2(images[currImg].Width/2, images[currImg].Height /2), SpriteEffects.None, 0);
 			}
             spriteBatch.End();
         }
