@@ -43,9 +43,8 @@ namespace Flight
         public string sMsg = string.Empty;
 
         /// <summary>
-        /// numBlinks and blink are static, so the blink state is shared by every ResultsMenu and is
-        /// never reset here. A second results screen in the same session starts with the count
-        /// already used up.
+        /// numBlinks and blink are static, so the blink state is shared by every ResultsMenu. Update
+        /// resets it when a results screen follows one that a button closed.
         /// </summary>
         static float blink;
         public ResultsMenu(Rectangle dimensions, ContentManager Content)
@@ -157,6 +156,13 @@ namespace Flight
 
         public bool Update(GameTime gameTime, MouseState mouseState, MouseState lastMouseState, TouchCollection touchColl, Matrix ResolutionScale)
         {
+            // A flag still set is the button that closed the last results screen, so this is a
+            // new one: its medals blink again.
+            if (this.GotoMenu || this.Restart || this.Next)
+            {
+                numBlinks = 3;
+                blink = 0;
+            }
             // The check runs before the increment, so a cycle lasts a little over 1000 ms. With
             // numBlinks = 3 the timer resets three times; after that it keeps growing and the
             // medals stay visible whenever blink is over 500.
