@@ -1199,9 +1199,9 @@ LoadContent();
                             //check player collide
                             for (int ep = 0; ep < playerUnits.Count; ep++)
                             {
-                                // A friendly plane that is blinking is skipped, so a unit that has
+                                // A pair with a blinking plane in it is skipped, so a unit that has
                                 // just spawned or been warned cannot collide with its own side.
-                                if (playerUnits[ep] as PathUnit == player || (playerUnits[ep] as PathUnit).IsDying() || (playerUnits[ep] as PathUnit).Blink > 0)
+                                if (playerUnits[ep] as PathUnit == player || (playerUnits[ep] as PathUnit).IsDying() || (playerUnits[ep] as PathUnit).Blink > 0 || player.Blink > 0)
                                     continue;
                                 Vector2 ePos = (playerUnits[ep] as PathUnit).Pos;
                                 Vector2 distVector = ePos - pPos;
