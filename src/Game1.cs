@@ -672,9 +672,10 @@ LoadContent();
                         {
                             // GetNextLevel returns null after the last level: the current level
                             // is then kept, and the game stays on the results screen.
-                            if (levelMenu.GetNextLevel(currLevel) != null)
+                            Level nextLevel = levelMenu.GetNextLevel(currLevel);
+                            if (nextLevel != null)
                             {
-                                currLevel = levelMenu.GetNextLevel(currLevel);
+                                currLevel = nextLevel;
                                 levelMenu.SelectedLevel = currLevel;
                                 StartLevel(currLevel);
                                 gameState = GameState.Playing;
