@@ -740,6 +740,7 @@ LoadContent();
             Civil = null;
             shakeAmount = -1;
             resultMenu.NextCondition = null;
+            resultMenu.ResetBlink();
             
             // The level must be loaded before its waves, players and timer data are read below.
             currLevel.LoadLevel(Content,ScreenWidth,ScreenHeight);

@@ -43,8 +43,8 @@ namespace Flight
         public string sMsg = string.Empty;
 
         /// <summary>
-        /// numBlinks and blink are static, so the blink state is shared by every ResultsMenu. Update
-        /// resets it when a results screen follows one that a button closed.
+        /// numBlinks and blink are static, so the blink state is shared by every ResultsMenu. It is
+        /// reset by ResetBlink when a level starts.
         /// </summary>
         static float blink;
         public ResultsMenu(Rectangle dimensions, ContentManager Content)
@@ -154,15 +154,17 @@ namespace Flight
             spriteBatch.End();
         }
 
+        /// <summary>
+        /// Makes the next results screen blink its medals again.
+        /// </summary>
+        public void ResetBlink()
+        {
+            numBlinks = 3;
+            blink = 0;
+        }
+
         public bool Update(GameTime gameTime, MouseState mouseState, MouseState lastMouseState, TouchCollection touchColl, Matrix ResolutionScale)
         {
-            // A flag still set is the button that closed the last results screen, so this is a
-            // new one: its medals blink again.
-            if (this.GotoMenu || this.Restart || this.Next)
-            {
-                numBlinks = 3;
-                blink = 0;
-            }
             // The check runs before the increment, so a cycle lasts a little over 1000 ms. With
             // numBlinks = 3 the timer resets three times; after that it keeps growing and the
             // medals stay visible whenever blink is over 500.
