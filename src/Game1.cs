@@ -1081,11 +1081,11 @@ LoadContent();
                                 shakeAmount = 500;
 
                             }
-                            else if (CheckCollisionVarning(enemy, playerUnits[p] as PathUnit))
+                            else if (CheckCollisionWarning(enemy, playerUnits[p] as PathUnit))
                             {
                                 if ((playerUnits[p] as PathUnit).Blink < 0)
                                     (playerUnits[p] as PathUnit).Blink = 1000;
-                                (playerUnits[p] as PathUnit).VarningBlink = true;
+                                (playerUnits[p] as PathUnit).WarningBlink = true;
                                 PlayWarningBeep();
                             }
                         }
@@ -1223,14 +1223,14 @@ LoadContent();
                                         CivilDestroyed = true;
                                     shakeAmount = 500;
                                 }
-                                else if (CheckCollisionVarning(player,playerUnits[ep] as PathUnit))
+                                else if (CheckCollisionWarning(player,playerUnits[ep] as PathUnit))
                                 {
                                     if (player.Blink < 0)
                                         player.Blink = 1000;
                                     if ((playerUnits[ep] as PathUnit).Blink < 0)
                                         (playerUnits[ep] as PathUnit).Blink = 1000;
-                                    player.VarningBlink = true;
-                                    (playerUnits[ep] as PathUnit).VarningBlink = true;
+                                    player.WarningBlink = true;
+                                    (playerUnits[ep] as PathUnit).WarningBlink = true;
                                     PlayWarningBeep();
                                 }          
                             }
@@ -1341,7 +1341,7 @@ LoadContent();
                 shakeAmount -= gameTime.ElapsedGameTime.Milliseconds;
         }
 
-        private bool CheckCollisionVarning(Unit unit1, Unit unit2)
+        private bool CheckCollisionWarning(Unit unit1, Unit unit2)
         {
             // The warning compares where both units would be after their velocity is scaled by
             // 2000. If those points are within 20 units and neither unit is dying, a warning is

@@ -40,7 +40,7 @@ namespace Flight
 
         public Vector2 StartPos;
 
-		public bool VarningBlink;
+		public bool WarningBlink;
 
 		/// <summary>
 		/// The constructor.
