@@ -18,7 +18,7 @@ namespace Flight
         public Color ColorTint;
         public bool Tint = false;
 
-        protected Rectangle q;
+        protected Rectangle Bounds;
         private Rectangle TopLeft;
         private Rectangle Left;
         private Rectangle BottomLeft;
@@ -30,19 +30,19 @@ namespace Flight
         private Rectangle Inside;
         public Dialog(Rectangle dimensions, ContentManager Content)
         {
-            q = dimensions;
+            Bounds = dimensions;
             int thickness = 8;
-            TopLeft = new Rectangle(q.X, q.Y, thickness, thickness);
-            Left = new Rectangle(q.X, q.Y + thickness, thickness, q.Height - thickness * 2);
-            BottomLeft = new Rectangle(q.X, q.Y + q.Height, thickness, thickness);
-            Bottom = new Rectangle(q.X + thickness, q.Y + q.Height, thickness, q.Width - thickness*2);
-            BottomRight = new Rectangle(q.X + q.Width - thickness, q.Y + q.Height, thickness, thickness);
-            Right = new Rectangle(q.X + q.Width - thickness, q.Y + thickness, thickness, q.Height - thickness * 2);
-            TopRight = new Rectangle(q.X + q.Width - thickness, q.Y, thickness, thickness);
-            Top = new Rectangle(q.X + q.Width - thickness, q.Y, thickness, q.Width - thickness *2);
+            TopLeft = new Rectangle(Bounds.X, Bounds.Y, thickness, thickness);
+            Left = new Rectangle(Bounds.X, Bounds.Y + thickness, thickness, Bounds.Height - thickness * 2);
+            BottomLeft = new Rectangle(Bounds.X, Bounds.Y + Bounds.Height, thickness, thickness);
+            Bottom = new Rectangle(Bounds.X + thickness, Bounds.Y + Bounds.Height, thickness, Bounds.Width - thickness*2);
+            BottomRight = new Rectangle(Bounds.X + Bounds.Width - thickness, Bounds.Y + Bounds.Height, thickness, thickness);
+            Right = new Rectangle(Bounds.X + Bounds.Width - thickness, Bounds.Y + thickness, thickness, Bounds.Height - thickness * 2);
+            TopRight = new Rectangle(Bounds.X + Bounds.Width - thickness, Bounds.Y, thickness, thickness);
+            Top = new Rectangle(Bounds.X + Bounds.Width - thickness, Bounds.Y, thickness, Bounds.Width - thickness *2);
             // The inside is inset by half the border thickness so its edges sit under the frame.
             // For a 100x60 panel at 0,0 it is 4,4 sized 92x52.
-            Inside = new Rectangle(q.X + thickness /2, q.Y + thickness/2, q.Width - thickness, q.Height - thickness);
+            Inside = new Rectangle(Bounds.X + thickness /2, Bounds.Y + thickness/2, Bounds.Width - thickness, Bounds.Height - thickness);
 
             corner = Content.Load<Texture2D>("dialogCorner");
             side = Content.Load<Texture2D>("dialogSide");

@@ -40,15 +40,15 @@ namespace Flight
             Font = Content.Load<SpriteFont>("UIFont4");
 
             // Buttons are laid out from the panel's centre line, in unscaled layout units.
-            int centre = q.X + q.Width / 2;
+            int centre = Bounds.X + Bounds.Width / 2;
             int size = 98;
-            PlayBtn = new Button("play", new Rectangle(centre - size / 2, q.Y + 60, size, size), Content);
+            PlayBtn = new Button("play", new Rectangle(centre - size / 2, Bounds.Y + 60, size, size), Content);
 
             // Mute and help are 48 wide, 75 either side of centre, as on the pause menu.
             size = 48;
-            MuteBtn = new Button("Mute", new Rectangle(centre - size / 2 - 75, q.Y + 186, size, size), Content);
-            HelpBtn = new Button("help", new Rectangle(centre - size / 2 + 75, q.Y + 186, size, size), Content);
-            UpgradeBtn = new Button("upgradeBack2", new Rectangle(centre - 130, q.Y + 288, 260, 64), Content);
+            MuteBtn = new Button("Mute", new Rectangle(centre - size / 2 - 75, Bounds.Y + 186, size, size), Content);
+            HelpBtn = new Button("help", new Rectangle(centre - size / 2 + 75, Bounds.Y + 186, size, size), Content);
+            UpgradeBtn = new Button("upgradeBack2", new Rectangle(centre - 130, Bounds.Y + 288, 260, 64), Content);
 
             Mute = Content.Load<Texture2D>("Mute");
             UnMute = Content.Load<Texture2D>("unmute");
@@ -108,7 +108,7 @@ namespace Flight
 
             Vector2 labelSize = Font.MeasureString("Upgrade");
             spriteBatch.Begin(SpriteSortMode.Immediate, null, null, null, null, null, ResolutionScale);
-            spriteBatch.DrawString(Font, "Upgrade", new Vector2(q.X + q.Width / 2 - labelSize.X / 2, q.Y + 320 - labelSize.Y / 2), Color.White);
+            spriteBatch.DrawString(Font, "Upgrade", new Vector2(Bounds.X + Bounds.Width / 2 - labelSize.X / 2, Bounds.Y + 320 - labelSize.Y / 2), Color.White);
             spriteBatch.End();
         }
 
