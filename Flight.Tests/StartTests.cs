@@ -58,7 +58,7 @@ namespace Flight.Tests
                 for (int page = 1; page <= 3; page++)
                     driver.Tap(791, 574);
                 // Next is hidden on the last page, so the third press does not turn it.
-                Assert.Equal(2, help.sideCounter);
+                Assert.Equal(2, help.pageCounter);
                 driver.Tap(233, 574);
                 Assert.Equal(GameState.MainMenu, driver.State);
 
@@ -66,7 +66,7 @@ namespace Flight.Tests
                 driver.Tap(45, 47);
                 driver.Tap(587, 543);
                 Assert.Equal(GameState.HelpScreenLevel, driver.State);
-                Assert.Equal(0, help.sideCounter);
+                Assert.Equal(0, help.pageCounter);
                 driver.Tap(233, 574);
                 Assert.Equal(GameState.Pause, driver.State);
             }

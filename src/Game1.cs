@@ -578,7 +578,7 @@ LoadContent();
 
                         if (mainMenu.ShowHelp)
                         {
-                            helpScreen.sideCounter = 0;
+                            helpScreen.pageCounter = 0;
                             gameState = GameState.HelpScreenMenu;
                         }
                         else if (mainMenu.ShowUpgrade)
@@ -632,7 +632,7 @@ LoadContent();
                     {
                         if (pauseMenu.ShowHelp)
                         {
-                            helpScreen.sideCounter = 0;
+                            helpScreen.pageCounter = 0;
                             gameState = GameState.HelpScreenLevel;
                         }
                        else if (pauseMenu.Restart)

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.Media;
 namespace Flight
 {
 	/// <summary>
-	/// Three-page help dialog; sideCounter selects the page, and Update returns false when it
+	/// Three-page help dialog; pageCounter selects the page, and Update returns false when it
 	/// should close.
 	/// </summary>
 	public class HelpScreen : Dialog
@@ -28,7 +28,7 @@ namespace Flight
 		/// <summary>
 		/// Pages 0 to 2. Values above 2 draw only the background.
 		/// </summary>
-		public int sideCounter;
+		public int pageCounter;
 		
 		public HelpScreen(Rectangle dimensions, ContentManager Content)
 			: base(dimensions, Content)
@@ -59,7 +59,7 @@ namespace Flight
 					{
 						// Both a Next and a Close press in one frame can register; Close wins
 						// because it returns.
-						sideCounter++;
+						pageCounter++;
 					}
 					if(CloseBtn.Inside(tl, ResolutionScale))
 					{
@@ -69,7 +69,7 @@ namespace Flight
 			}
 			// Hides Next on the last page; while hidden the shown code still counts presses on it,
 			// depending on Button.Inside.
-			if(sideCounter > 1)
+			if(pageCounter > 1)
 			{
 				NextBtn.Visible = false;
 			}
@@ -91,7 +91,7 @@ namespace Flight
 			// the background exactly.
 			spriteBatch.Draw(background,new Rectangle(Dimensions.X + 20 , Dimensions.Y + 20, Dimensions.Width - 40, Dimensions.Height - 40), Color.White);	
 			
-			switch(sideCounter)
+			switch(pageCounter)
 			{
 				case 0:
 					spriteBatch.Draw(HelpImg0, new Rectangle(Dimensions.X + 20 , Dimensions.Y + 20, Dimensions.Width - 40, Dimensions.Height - 40), Color.White);	
