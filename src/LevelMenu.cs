@@ -36,7 +36,7 @@ namespace Flight
 
         Button ReturnBtn;
 
-        Texture2D ReturnBtn2;
+        Texture2D ReturnImage;
         Rectangle returnRect;
 
         Button LevelIconBtn;
@@ -61,7 +61,7 @@ namespace Flight
             LevelBtn = Content.Load<Texture2D>("Square");
             LevelFont = Content.Load<SpriteFont>("UIFont4");
 
-            ReturnBtn2 = Content.Load<Texture2D>("return3");
+            ReturnImage = Content.Load<Texture2D>("return3");
             ReturnBtn = new Button("return3", new Rectangle(15, 15, 30, 30), Content);
             LevelIconBtn = new Button(string.Empty, new Rectangle(0, 0, 150, 150), Content);
 
@@ -617,7 +617,7 @@ namespace Flight
 
             spriteBatch.Draw(Background, Dimensions, Color.White);
 
-            spriteBatch.Draw(ReturnBtn2, returnRect, Color.White);       
+            spriteBatch.Draw(ReturnImage, returnRect, Color.White);       
 
             spriteBatch.End();
 
