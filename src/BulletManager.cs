@@ -81,7 +81,7 @@ namespace Flight
 			}
 		}
 
-		public void Draw(SpriteBatch spriteBatch, Debugger debuggerold, Matrix ResolutionScale)
+		public void Draw(SpriteBatch spriteBatch, Debugger debugger, Matrix ResolutionScale)
 		{
 			Color color = Color.Black;
 
