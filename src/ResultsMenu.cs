@@ -77,30 +77,30 @@ namespace Flight
             this.NextBtn.Draw(spriteBatch, ResolutionScale);
             spriteBatch.Begin(SpriteSortMode.Immediate, null, null, null, null, null, ResolutionScale);
 
-            this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 50)), !this.Victory ? "Defeat" : "Victory!", 1.3f, !this.Victory ? new Color(246, 107, 88) : Color.White);
+            this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 50), !this.Victory ? "Defeat" : "Victory!", 1.3f, !this.Victory ? new Color(246, 107, 88) : Color.White);
 
             Vector2 wavesSize;
             if (showWaves)
             {
-                wavesSize = this.Font.MeasureString(this.WavesDefeated.ToString() + " / " + (object)this.WavesTotal);
-                this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 150)), "Waves Defeated: ", 1f, Color.White);
-                this.DrawText(spriteBatch, this.Font, new Vector2((float)this.Bounds.X + (float)this.Bounds.Width - 70f - wavesSize.X, (float)(this.Bounds.Y + 150)), this.WavesDefeated.ToString() + " / " + (object)this.WavesTotal, 1f, Color.White);
+                wavesSize = this.Font.MeasureString(this.WavesDefeated.ToString() + " / " + this.WavesTotal);
+                this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 150), "Waves Defeated: ", 1f, Color.White);
+                this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + this.Bounds.Width - 70f - wavesSize.X, this.Bounds.Y + 150), this.WavesDefeated.ToString() + " / " + this.WavesTotal, 1f, Color.White);
             }
             else
             {
-                this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 150)), sMsg, 1f, new Color(246, 107, 88));
+                this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 150), sMsg, 1f, new Color(246, 107, 88));
             }
             Vector2 enemiesSize = this.Font.MeasureString(this.EnemiesKilled.ToString());
-            this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 210)), "Enemies Defeated: ", 1f, Color.White);
-            this.DrawText(spriteBatch, this.Font, new Vector2((float)this.Bounds.X + (float)this.Bounds.Width - 70f - enemiesSize.X, (float)(this.Bounds.Y + 210)), this.EnemiesKilled.ToString(), 1f, Color.White);
+            this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 210), "Enemies Defeated: ", 1f, Color.White);
+            this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + this.Bounds.Width - 70f - enemiesSize.X, this.Bounds.Y + 210), this.EnemiesKilled.ToString(), 1f, Color.White);
             Vector2 fightersSize = this.Font.MeasureString(this.FightersLost.ToString());
-            this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 270)), "Fighters lost: ", 1f, Color.White);
-            this.DrawText(spriteBatch, this.Font, new Vector2((float)this.Bounds.X + (float)this.Bounds.Width - 70f - fightersSize.X, (float)(this.Bounds.Y + 270)), this.FightersLost.ToString(), 1f, this.FightersLost != 0 ? new Color(246, 107, 88) : Color.White);
+            this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 270), "Fighters lost: ", 1f, Color.White);
+            this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + this.Bounds.Width - 70f - fightersSize.X, this.Bounds.Y + 270), this.FightersLost.ToString(), 1f, this.FightersLost != 0 ? new Color(246, 107, 88) : Color.White);
             // The measured width is scaled by 0.9 to match the 0.9 scale used to draw the score,
             // so it stays right-aligned with the other numbers at Width - 70.
             Vector2 scoreSize = this.Font.MeasureString(this.Score.ToString()) * 0.9f;
-            this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 360)), "Score: ", 1f, Color.White);
-            this.DrawText(spriteBatch, this.Font, new Vector2((float)this.Bounds.X + (float)this.Bounds.Width - 70f - scoreSize.X, (float)(this.Bounds.Y + 360)), this.Score.ToString(), 0.9f, Color.White);
+            this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 360), "Score: ", 1f, Color.White);
+            this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + this.Bounds.Width - 70f - scoreSize.X, this.Bounds.Y + 360), this.Score.ToString(), 0.9f, Color.White);
             var col = new Color(202, 234, 104);
             // All three slots are first drawn as tinted silver outlines, so the medal positions
             // are visible even when nothing is earned. The earned medals are then drawn over them
@@ -127,29 +127,29 @@ namespace Flight
             if (this.LvlStat != LevelStatus.Bronze && this.LvlStat != LevelStatus.Silver && this.LvlStat != LevelStatus.Gold && this.NextCondition != null)
             {
                 if (this.NextCondition.Points > 0)
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Get " + (object)this.NextCondition.Points + " points to unlock BRONZE!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Get " + this.NextCondition.Points + " points to unlock BRONZE!", 0.7f, Color.White);
                 else if (this.NextCondition.EnemiesShot > 0)
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Destroy " + (object)this.NextCondition.EnemiesShot + " enemies to unlock BRONZE!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Destroy " + this.NextCondition.EnemiesShot + " enemies to unlock BRONZE!", 0.7f, Color.White);
                 else
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Save " + (object)this.NextCondition.PlayersLeft + " fighters to unlock BRONZE!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Save " + this.NextCondition.PlayersLeft + " fighters to unlock BRONZE!", 0.7f, Color.White);
             }
             else if (this.LvlStat == LevelStatus.Bronze && this.NextCondition != null)
             {
                 if (this.NextCondition.Points > 0)
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Get " + (object)this.NextCondition.Points + " points to unlock SILVER!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Get " + this.NextCondition.Points + " points to unlock SILVER!", 0.7f, Color.White);
                 else if (this.NextCondition.EnemiesShot > 0)
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Destroy " + (object)this.NextCondition.EnemiesShot + " enemies to unlock SILVER!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Destroy " + this.NextCondition.EnemiesShot + " enemies to unlock SILVER!", 0.7f, Color.White);
                 else
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Save " + (object)this.NextCondition.PlayersLeft + " fighters to unlock SILVER!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Save " + this.NextCondition.PlayersLeft + " fighters to unlock SILVER!", 0.7f, Color.White);
             }
             else if (this.LvlStat == LevelStatus.Silver && this.NextCondition != null)
             {
                 if (this.NextCondition.Points > 0)
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Get " + (object)this.NextCondition.Points + " points to unlock GOLD!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Get " + this.NextCondition.Points + " points to unlock GOLD!", 0.7f, Color.White);
                 else if (this.NextCondition.EnemiesShot > 0)
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Destroy " + (object)this.NextCondition.EnemiesShot + " enemies to unlock GOLD!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Destroy " + this.NextCondition.EnemiesShot + " enemies to unlock GOLD!", 0.7f, Color.White);
                 else
-                    this.DrawText(spriteBatch, this.Font, new Vector2((float)(this.Bounds.X + 50), (float)(this.Bounds.Y + 420)), "Save " + (object)this.NextCondition.PlayersLeft + " fighters to unlock GOLD!", 0.7f, Color.White);
+                    this.DrawText(spriteBatch, this.Font, new Vector2(this.Bounds.X + 50, this.Bounds.Y + 420), "Save " + this.NextCondition.PlayersLeft + " fighters to unlock GOLD!", 0.7f, Color.White);
             }
             spriteBatch.End();
         }
