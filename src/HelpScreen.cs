@@ -53,8 +53,6 @@ namespace Flight
 			{
 				if(tl.State == TouchLocationState.Pressed)
 				{
-					// Computed but unused; the button tests take the touch and matrix themselves.
-					Vector2 pos = Vector2.Transform(new Vector2(tl.Position.X, tl.Position.Y), Matrix.Invert(ResolutionScale));
 					if(NextBtn.Inside(tl, ResolutionScale))
 					{
 						// Both a Next and a Close press in one frame can register; Close wins

@@ -45,19 +45,19 @@ namespace Flight
 
             // Menu button sits 1.8 sizes right of centre: with size 78 its left edge is centre -
             // 39 + 140.
-            CloseBtn = new Button("menu", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) + (int)(size * 1.8), Dimensions.Y + Dimensions.Height - (int)size - 150, (int)size, (int)size), Content);
+            CloseBtn = new Button("menu", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) + (int)(size * 1.8), Dimensions.Y + Dimensions.Height - size - 150, size, size), Content);
             // Restart mirrors the menu button, 1.8 sizes left of centre, at the same height.
-            RestartBtn = new Button("restart", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) - (int)(size * 1.8), Dimensions.Y + Dimensions.Height - (int)size - 150, (int)size, (int)size), Content);
+            RestartBtn = new Button("restart", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) - (int)(size * 1.8), Dimensions.Y + Dimensions.Height - size - 150, size, size), Content);
 
             // Play is larger (98) and placed 140 rather than 150 above the bottom edge, so it sits
             // between the two 78-sized buttons.
             size = 98;
-            PlayBtn = new Button("play", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f), Dimensions.Y + Dimensions.Height - (int)size - 140, (int)size, (int)size), Content);
+            PlayBtn = new Button("play", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f), Dimensions.Y + Dimensions.Height - size - 140, size, size), Content);
 
             size = 48;
             // Mute and help are 48 wide, 75 either side of centre, 95 above the bottom edge.
-            MuteBtn = new Button("Mute", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) - 75, Dimensions.Y + Dimensions.Height - 95, (int)size, (int)size), Content);
-            HelpBtn = new Button("help", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) + 75, Dimensions.Y + Dimensions.Height - 95, (int)size, (int)size), Content);
+            MuteBtn = new Button("Mute", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) - 75, Dimensions.Y + Dimensions.Height - 95, size, size), Content);
+            HelpBtn = new Button("help", new Rectangle(Dimensions.X + Dimensions.Width / 2 - (int)(size * 0.5f) + 75, Dimensions.Y + Dimensions.Height - 95, size, size), Content);
 
             Mute = Content.Load<Texture2D>("Mute");
             UnMute = Content.Load<Texture2D>("unmute");
@@ -95,14 +95,11 @@ namespace Flight
             Restart = false;
             ShowHelp = false;
 
-            Vector2 CursorPos = Vector2.Transform(new Vector2(mouseState.X, mouseState.Y), Matrix.Invert(ResolutionScale));
-
             // Only fresh presses count, so a held finger does not fire a button again each frame.
             foreach (TouchLocation touch in touchColl)
             {
                 if (touch.State == TouchLocationState.Pressed)
                 {
-                    Vector2 TouchPos = Vector2.Transform(new Vector2(touch.Position.X, touch.Position.Y), Matrix.Invert(ResolutionScale));
                     if (PlayBtn.Inside(touch, ResolutionScale))
                     {
                         return false;
