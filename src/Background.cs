@@ -125,9 +125,8 @@ namespace Flight
 		{
 			// Scroll rate is 25/2000 px per ms: a 16 ms frame moves 0.2 px, or 40 px with
 			// DebugFast.
-			float amount = ((float)gameTime.ElapsedGameTime.Milliseconds / 2000f);
-			int debug = 25;
-			amount *= debug;
+			float amount = gameTime.ElapsedGameTime.Milliseconds / 2000f;
+			amount *= 25;
 
 			if (DebugFast)
 				amount *= 200;

@@ -29,7 +29,7 @@ namespace Flight
 			{
 				Bullet b = Bullets[i];
 				// Velocity is per millisecond, so at 0.08 a 16 ms frame moves a bullet 1.28 px.
-				Vector2 velocity = b.Velocity * (float)(gameTime.ElapsedGameTime.Milliseconds);
+				Vector2 velocity = b.Velocity * gameTime.ElapsedGameTime.Milliseconds;
 				b.Pos += velocity;
 				b.distance += velocity.Length();
 

@@ -27,7 +27,7 @@ namespace Flight
                 // Each velocity part is in -0.5..0.49, scaled by 2.1 to about -1.05..1.03 units
                 // per 10 ms.
                 Vector2 v = new Vector2((r.Next(100) - 50) / 100.0f, (r.Next(100) - 50)  /100.0f);
-                v *= (float)(2.1f);
+                v *= 2.1f;
                 Particle p = new Particle(origin, v);
                 p.size = r.Next(6) + 3;
                 p.rotation = r.Next(628)/100f;
@@ -70,7 +70,7 @@ namespace Flight
             for (int i = 0; i < particles.Count; i++)
             {
                 Particle p = particles[i];
-                spriteBatch.Draw(tex, new Rectangle( (int)p.Pos.X - (int)(p.size / 2.0f), (int)p.Pos.Y, (int)p.size, (int)p.size), null, Color.DarkGray, (float)p.rotation, new Vector2(tex.Width / 2, tex.Height / 2), SpriteEffects.None, 0f);
+                spriteBatch.Draw(tex, new Rectangle( (int)p.Pos.X - (int)(p.size / 2.0f), (int)p.Pos.Y, (int)p.size, (int)p.size), null, Color.DarkGray, p.rotation, new Vector2(tex.Width / 2, tex.Height / 2), SpriteEffects.None, 0f);
                 
             }
             spriteBatch.End();

@@ -92,9 +92,7 @@ namespace Flight
 			vel.Normalize();
 			Vector3 dir = Vector3.Cross(Vector3.UnitZ, vel);
 
-			Vector2 dir2 = new Vector2(dir.X, dir.Y);
-
-			return dir2;
+			return new Vector2(dir.X, dir.Y);
 		  }
     }
 }
