@@ -82,7 +82,7 @@ namespace Flight
             dir2.Normalize();
 
             // Angle between the heading and the direction to the next point, in radians.
-            double angle = (float)Math.Acos((double)Vector2.Dot(dir, dir2));
+            double angle = (float)Math.Acos(Vector2.Dot(dir, dir2));
 
             float maxTurn = 0.5f;
 
@@ -138,16 +138,6 @@ namespace Flight
 
             if (Path.Count > 0)
             {
-                Vector2 p2 = Path[Path.Count - 1];
-
-                Vector2 diff = p - p2;
-                Vector2 curDir = GetDir();
-                if (Path.Count > 1)
-                    curDir = p2 - Path[Path.Count - 2];
-
-                diff.Normalize();
-                curDir.Normalize();
-
                 Path.Add(p);
             }
             else
@@ -187,7 +177,7 @@ namespace Flight
 
             // Eases the drawn angle toward the target at 0.6 × elapsed ms × 0.01 of the gap per
             // frame; at 16 ms that is about 10%.
-            currAngle = LastAngle + (currAngle * 0.6f) * ((float)gameTime.ElapsedGameTime.Milliseconds * 0.01f);
+            currAngle = LastAngle + (currAngle * 0.6f) * (gameTime.ElapsedGameTime.Milliseconds * 0.01f);
             LastAngle = currAngle;
 
             // Blink counts down twice as fast as real time.
@@ -248,7 +238,6 @@ namespace Flight
             {
                 Vector2 p = Path[0];
 
-                Vector2 dir = p - Pos;
                 Velocity = p - Pos;
                 Velocity.Normalize();
                 Velocity *= (float)Speed;
@@ -258,7 +247,7 @@ namespace Flight
 
             // Autopilot planes stop within 45 units of StopLocation.
             if (!(AutoPilot && (StopLocation - Pos).Length() < 45))
-                Pos += Velocity * (float)gameTime.ElapsedGameTime.Milliseconds;
+                Pos += Velocity * gameTime.ElapsedGameTime.Milliseconds;
 
             FuturePos = GetFuturePos(50.0f);
         }
@@ -306,7 +295,7 @@ namespace Flight
             for (int i = 0; i < Path.Count; i++)
             {
                 // Keys are spread over [0, 1) by index, e.g. 4 points at 0, 0.25, 0.5 and 0.75.
-                CurvePath.AddPoint(Path[i], (float)i / (float)Path.Count);
+                CurvePath.AddPoint(Path[i], (float)i / Path.Count);
             }
             CurvePath.SetTangents();
         }
@@ -370,9 +359,8 @@ namespace Flight
             Color smokeCol = Color.White;
             smokeCol.A = 155;
 
-            byte d;
             // Smoke darkens by 100 per missing health point from 255, down to black.
-            smokeCol.B = smokeCol.G = smokeCol.R = d = (byte)Math.Max(0, smokeCol.B - (5 - Health) * 100);
+            smokeCol.B = smokeCol.G = smokeCol.R = (byte)Math.Max(0, smokeCol.B - (5 - Health) * 100);
 
             for (int i = SmokeParticles.Count - 1; i > -1; i--)
             {
