@@ -116,7 +116,6 @@ namespace Flight
 		public void SetNewPos(Vector2 p)
 		{
 			// setpos takes care of the old path
-			Vector2 Pos = this.Pos;
 			Vector2 difDir = p - Pos;
 
 			Vector2 lastDir = GetDir();
@@ -155,7 +154,7 @@ namespace Flight
 			}
 			else
 			{
-				SetFirstPos(new Vector2(p.X, p.Y));
+				SetFirstPos(p);
 				AimReactionTime = 1000;
 			}
 		}
@@ -183,25 +182,6 @@ namespace Flight
 		{
 			if (Path.Count > 0)
 			{
-				Vector2 LastPos = Path[Path.Count-1];
-				Vector2 difPos = p - LastPos;
-
-				Vector2 lastDir;
-				if (Path.Count > 1) // Unit's current pos is CmdPath.Count-2. One path point isn't finished.
-				{
-					lastDir = LastPos - Path[Path.Count - 2];
-				}
-				else
-				{
-					lastDir = GetDir();
-				}
-
-				difPos.Normalize();
-				lastDir.Normalize();
-
-				double angle = (float)Math.Acos(Vector2.Dot(lastDir, difPos));
-
-				float offsetHeight = 0.5f;
 				Path.Add(p);
 			}
 			else
