@@ -110,7 +110,7 @@ namespace Flight
 		{
 			float iconFontScale = 1.1f; String str = number.ToString();
 			Vector2 zero = Vector2.Zero;
-			Vector2 ret = iconFont.MeasureString(str.ToString()) * (iconFontScale * 0.5f);
+			Vector2 ret = iconFont.MeasureString(str) * (iconFontScale * 0.5f);
 			Color fontC = new Color(0.1f, 0.1f, 0.1f);
 			IconBtn.Draw(spriteBatch, Matrix.CreateTranslation(0,yScroll,0) * ResolutionScale);
 			spriteBatch.Begin(SpriteSortMode.Immediate,null, null,null,null,null, ResolutionScale);
@@ -122,11 +122,11 @@ namespace Flight
 
 			// Four dark copies offset by 2 pixels diagonally form an outline behind the white
 			// number drawn last.
-			spriteBatch.DrawString(iconFont, str.ToString(), NumberPos+new Vector2(-2,-2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);
-			spriteBatch.DrawString(iconFont, str.ToString(), NumberPos+new Vector2( 2, 2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);
-			spriteBatch.DrawString(iconFont, str.ToString(), NumberPos+new Vector2(-2, 2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);			
-			spriteBatch.DrawString(iconFont, str.ToString(), NumberPos+new Vector2( 2,-2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);	
-			spriteBatch.DrawString(iconFont, str.ToString(), (this.NumberPos - ret)+new Vector2(0,yScroll), Color.White, 0, zero, iconFontScale, SpriteEffects.None, 0);
+			spriteBatch.DrawString(iconFont, str, NumberPos+new Vector2(-2,-2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);
+			spriteBatch.DrawString(iconFont, str, NumberPos+new Vector2( 2, 2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);
+			spriteBatch.DrawString(iconFont, str, NumberPos+new Vector2(-2, 2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);			
+			spriteBatch.DrawString(iconFont, str, NumberPos+new Vector2( 2,-2+yScroll)-ret, fontC, 0, zero, iconFontScale, SpriteEffects.None, 0);	
+			spriteBatch.DrawString(iconFont, str, (this.NumberPos - ret)+new Vector2(0,yScroll), Color.White, 0, zero, iconFontScale, SpriteEffects.None, 0);
 
 			// Medals accumulate: gold shows all three, silver shows silver and bronze, bronze
 			// shows bronze only.
@@ -291,7 +291,7 @@ namespace Flight
 				var xmlplayers = data.Descendants("Player");
 	            foreach (XElement player in xmlplayers)
 	            {
-					Players.Add((Unit)LoadPlayer(player, content,
+					Players.Add(LoadPlayer(player, content,
 						Convert.ToInt32(ScreenWidth),
 						Convert.ToInt32(ScreenHeight)));
 				}
@@ -358,8 +358,7 @@ namespace Flight
 			Vector2 VectNorm2 = v_2;
 			VectNorm1.Normalize();
 			VectNorm2.Normalize();
-			double cosAngle =(float)Math.Acos((double)Vector2.Dot(VectNorm1,VectNorm2));			
-			return (float)cosAngle;
+			return (float)Math.Acos(Vector2.Dot(VectNorm1,VectNorm2));
 		}
 		
 		AIUnit LoadEnemy(XElement enemyElement, ContentManager content)
