@@ -621,28 +621,12 @@ namespace Flight
 
             spriteBatch.End();
 
-            // pos and xCount track a second grid layout, but the icons use the positions given in
-            // the constructor, and pos is not passed to DrawLevelIcon.
-            Vector2 pos = new Vector2(Dimensions.Width * 0.1f, Dimensions.Height * 0.1f);
-
-            int xCount = 0;
-
             for (int i = 0; i < Levels.Count; i++)
             {
                 Level level = Levels[i];
 
-                if (xCount > 4)
-                {
-                    pos.X = Dimensions.Width * 0.1f;
-                    pos.Y = pos.Y + (Dimensions.Height * 0.2f);
-                    xCount = 0;
-                }
-
                 // Level numbers shown to the player start at one.
                 level.DrawLevelIcon(spriteBatch, LevelFont, (i +1 ), yScroll, ResolutionScale);
-
-                pos.X = pos.X + (Dimensions.Width * 0.15f);
-                xCount++;
             }
         }
 
@@ -696,7 +680,6 @@ namespace Flight
             // calculate the transformed mouse Position
             Vector2 transMousePos = Vector2.Transform(new Vector2(mouseState.X, mouseState.Y), Matrix.Invert(ResolutionScale));
 
-            bool dragging = false;
    
             
             #region Mouse
@@ -706,9 +689,6 @@ namespace Flight
             {
                 foreach (TouchLocation tl in touchColl)
                 {
-                    TouchLocation oldTouch;
-                    bool oldPos = tl.TryGetPreviousLocation(out oldTouch);
-
                     if (tl.State == TouchLocationState.Pressed)
                     {
                         transMousePos = Vector2.Transform(new Vector2(tl.Position.X, tl.Position.Y), Matrix.Invert(ResolutionScale));
@@ -742,8 +722,6 @@ namespace Flight
                             {
                                 yScroll = -290;
                             }
-
-                            dragging = true;
                         }
 
                         // ClickStartPos is updated on every Moved sample, even below the
