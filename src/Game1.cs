@@ -404,7 +404,7 @@ LoadContent();
                 {
                     // Survival ends only when every player unit is gone. Victory depends on the
                     // kill goal, and medals are left to CheckConditions.
-                    resultMenu.Victory = killedEnemies < currLevel.SurvivalGoal ? false : true;
+                    resultMenu.Victory = killedEnemies >= currLevel.SurvivalGoal;
                     resultMenu.showWaves = false;
                     resultMenu.EnemiesKilled = killedEnemies;
                     resultMenu.FightersLost = killedPlayers;
@@ -862,15 +862,14 @@ LoadContent();
 
             foreach (PathUnit p in playerUnits)
             {
-                float dist;
-                dist = (float)(p.Pos - unit.Pos).Length();
+                float dist = (p.Pos - unit.Pos).Length();
                 if (dist < closestDist)
                     closestDist = dist;
             }
 
             foreach (Unit p in enemies)
             {
-                float dist =(float)(p.Pos - unit.Pos).Length();
+                float dist = (p.Pos - unit.Pos).Length();
                 if (dist < closestDist)
                     closestDist = dist;
             }
@@ -958,8 +957,7 @@ LoadContent();
                             int closestPlayer = -1;
                             for (int i = 0; i < playerUnits.Count; i++)
                             {
-                                float dist = 0;
-                                dist = (float)((ClickPos) - playerUnits[i].Pos).Length();                                
+                                float dist = (ClickPos - playerUnits[i].Pos).Length();                                
                                 if (dist < closestDist && !playerUnits[i].IsDying())
                                 {
                                     closestPlayer = i;
@@ -1037,9 +1035,9 @@ LoadContent();
                         Vector2 ePos = enemy.Pos;
                         for (int p = 0; p < playerUnits.Count; p++)
                         {
-                            if ((playerUnits[p] as PathUnit).IsDying())
+                            if (playerUnits[p].IsDying())
                                 continue;
-                            Vector2 pPos = (playerUnits[p] as PathUnit).Pos;
+                            Vector2 pPos = playerUnits[p].Pos;
                             Vector2 distVector = pPos - ePos;
                             if (distVector.Length() < 150)
                             {
@@ -1072,19 +1070,19 @@ LoadContent();
                             distVector = pPos - ePos;
                             // Units closer than 20 units collide. Both explode, and a civil plane
                             // lost this way ends a Civil level.
-                            if (distVector.Length() < 20 && !enemy.IsDying() && !(playerUnits[p] as PathUnit).IsDying())
+                            if (distVector.Length() < 20 && !enemy.IsDying() && !playerUnits[p].IsDying())
                             {
                                 enemy.Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedEnemies);
-                                (playerUnits[p] as PathUnit).Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedPlayers);
+                                playerUnits[p].Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedPlayers);
                                 if ((playerUnits[p] as PathUnit).Civil)
                                     CivilDestroyed = true;
                                 shakeAmount = 500;
 
                             }
-                            else if (CheckCollisionWarning(enemy, playerUnits[p] as PathUnit))
+                            else if (CheckCollisionWarning(enemy, playerUnits[p]))
                             {
-                                if ((playerUnits[p] as PathUnit).Blink < 0)
-                                    (playerUnits[p] as PathUnit).Blink = 1000;
+                                if (playerUnits[p].Blink < 0)
+                                    playerUnits[p].Blink = 1000;
                                 (playerUnits[p] as PathUnit).WarningBlink = true;
                                 PlayWarningBeep();
                             }
@@ -1174,7 +1172,7 @@ LoadContent();
                                 if (distVector.Length() < 200)
                                 {
                                     distVector.Normalize();
-                                    double rad = (float)(Math.Acos(Vector2.Dot(distVector, (playerUnits[p] as PathUnit).GetDir())));
+                                    double rad = (float)(Math.Acos(Vector2.Dot(distVector, player.GetDir())));
 
                                     // Fighters fire inside a 0.3 radian cone, widened to 0.5 when
                                     // the real distance is under 90. The distance test above uses
@@ -1183,9 +1181,9 @@ LoadContent();
                                     {
                                         // Autopilot units among the players, such as civil planes,
                                         // never fire.
-                                        if (!(playerUnits[p] as PathUnit).AutoPilot)
+                                        if (!player.AutoPilot)
                                         {
-                                            bulletMan.AddBullet(playerUnits[p] as PathUnit, false, distVector);
+                                            bulletMan.AddBullet(player, false, distVector);
                                             if (!MuteSounds)
                                                 BulletSound.Play();
                                             // Fighter bursts are ten shots, followed by a 500 ms
@@ -1206,14 +1204,14 @@ LoadContent();
                             {
                                 // A pair with a blinking plane in it is skipped, so a unit that has
                                 // just spawned or been warned cannot collide with its own side.
-                                if (playerUnits[ep] as PathUnit == player || (playerUnits[ep] as PathUnit).IsDying() || (playerUnits[ep] as PathUnit).Blink > 0 || player.Blink > 0)
+                                if (playerUnits[ep] == player || playerUnits[ep].IsDying() || playerUnits[ep].Blink > 0 || player.Blink > 0)
                                     continue;
-                                Vector2 ePos = (playerUnits[ep] as PathUnit).Pos;
+                                Vector2 ePos = playerUnits[ep].Pos;
                                 Vector2 distVector = ePos - pPos;
-                                if (distVector.Length() < 20 && !player.IsDying() && !(playerUnits[ep] as PathUnit).IsDying())
+                                if (distVector.Length() < 20 && !player.IsDying() && !playerUnits[ep].IsDying())
                                 {
                                     player.Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedPlayers);
-                                    (playerUnits[ep] as PathUnit).Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedPlayers);
+                                    playerUnits[ep].Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedPlayers);
                                     // A friendly collision costs 500 points once, although both
                                     // planes are lost.
                                     points -= 500;
@@ -1223,12 +1221,12 @@ LoadContent();
                                         CivilDestroyed = true;
                                     shakeAmount = 500;
                                 }
-                                else if (CheckCollisionWarning(player,playerUnits[ep] as PathUnit))
+                                else if (CheckCollisionWarning(player,playerUnits[ep]))
                                 {
                                     if (player.Blink < 0)
                                         player.Blink = 1000;
-                                    if ((playerUnits[ep] as PathUnit).Blink < 0)
-                                        (playerUnits[ep] as PathUnit).Blink = 1000;
+                                    if (playerUnits[ep].Blink < 0)
+                                        playerUnits[ep].Blink = 1000;
                                     player.WarningBlink = true;
                                     (playerUnits[ep] as PathUnit).WarningBlink = true;
                                     PlayWarningBeep();
@@ -1253,20 +1251,20 @@ LoadContent();
 
                         if (player != null)
                         {
-                            (playerUnits[p] as PathUnit).Update(gameTime,bulletMan);
-                            if ((playerUnits[p] as PathUnit).Health < 0 && !(playerUnits[p] as PathUnit).IsDying())
+                            player.Update(gameTime,bulletMan);
+                            if (player.Health < 0 && !player.IsDying())
                             {
-                                (playerUnits[p] as PathUnit).Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedPlayers);
+                                player.Die(DeathAnimation.Explode, ExplosionSound, MuteSounds, ref killedPlayers);
                                 points -= 500;
                             
 
                                 //end level cond
-                                if ((playerUnits[p] as PathUnit).Civil)
+                                if (player.Civil)
                                     CivilDestroyed = true;
 
                                 shakeAmount = 500;
                             }
-                            else if ((playerUnits[p] as PathUnit).IsDead())
+                            else if (player.IsDead())
                             {
                                 // Stepping the index back after removing a dead unit keeps the
                                 // next unit from being skipped.
