@@ -679,7 +679,6 @@ namespace Flight
 
             // calculate the transformed mouse Position
             Vector2 transMousePos = Vector2.Transform(new Vector2(mouseState.X, mouseState.Y), Matrix.Invert(ResolutionScale));
-
    
             
             #region Mouse
